@@ -79,13 +79,12 @@ namespace KNmPacadBD
 		/// <summary>
 		/// This rebuilds the channel and logs in again with the stored data. It only works after
 		/// one successful ProgramLogin, because g_data_in is still null before that. A login result
-		/// of 1 is treated as failure. A dropped connection during this login makes ProgramLogin
-		/// return 0 instead of throwing, so the caller's retry still goes ahead.
+		/// of 0, a refused login or a dropped connection during this login, is treated as failure.
 		/// </summary>
 		private void InicializaServer()
 		{
 			Set_Appserver(g_valueA, g_valueB);
-			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 		}
 		#endregion UTILIDADES
@@ -391,9 +390,8 @@ namespace KNmPacadBD
 			}
 			catch (System.ServiceModel.CommunicationException CommEx)
 			{
-				// On a dropped or timed-out connection this method returns 0 and puts the reason
-				// in p_txtError instead of throwing. Callers must check p_txtError as well as the
-				// result.
+				// On a dropped or timed-out connection this method returns 0, as for a refused
+				// login, and puts the reason in p_txtError instead of throwing.
 				p_data_out = 0;
 				p_txtError = CommEx.Message;
 				return 0;
