@@ -8,7 +8,8 @@ namespace KNmPacadWCF
 	using System.Threading;
 	using KNmPacadBD.ServiceReference;
 
-	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+	// Mono sends a FaultException's reason to the client only with IncludeExceptionDetailInFaults.
+	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
 	public class Service : IKNmPacadWCF
 	{
 		private string usuario;
