@@ -95,6 +95,9 @@ namespace KNmPacadBD
 		{
 			g_valueA = valueA;
 			g_valueB = valueB;
+			// The previous channel is often faulted or dead after a drop, so it is aborted, not closed.
+			if (com != null)
+				((IClientChannel)com).Abort();
 			com = new ServiceWrapper<IKNmPacadWCF>(valueA, valueB).Channel;
 		}
 

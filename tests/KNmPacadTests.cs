@@ -2,6 +2,7 @@ namespace KNmPacadBD.Tests
 {
 	using System;
 	using System.IO;
+	using System.Reflection;
 	using System.Runtime.InteropServices;
 	using System.ServiceModel;
 	using Xunit;
@@ -191,9 +192,11 @@ namespace KNmPacadBD.Tests
 			Ingresar();
 			int recs;
 			object parametros = new object[] { 1, 2 };
+			object canal = typeof(KNmPacad).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pacad);
 			ReiniciarServidor();
 			Assert.Equal("SELECT 1", pacad.AS_GetRecords("dsp", -1, out recs, 0, "SELECT 1", ref parametros, ref owner));
 			Assert.Equal(2, recs);
+			Assert.Equal(CommunicationState.Closed, ((ICommunicationObject)canal).State);
 
 			ReiniciarServidor();
 			Assert.Equal(1, pacad.EjecutarSQL(new object[] { "UPDATE T" }, out datos, out error));

@@ -4,6 +4,7 @@ namespace KactusDiscovery
 
 	/// <summary>
 	/// Opens a T channel to the application server at net.tcp://{host}:{port}/{T's name}.
+	/// Closing or aborting the channel releases its factory too.
 	/// </summary>
 	public class ServiceWrapper<T>
 	{
@@ -11,8 +12,10 @@ namespace KactusDiscovery
 
 		public ServiceWrapper(string host, string port)
 		{
-			Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-				string.Format("net.tcp://{0}:{1}/{2}", host, port, typeof(T).Name)).CreateChannel();
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+				string.Format("net.tcp://{0}:{1}/{2}", host, port, typeof(T).Name));
+			Channel = factory.CreateChannel();
+			((ICommunicationObject)Channel).Closed += (sender, e) => factory.Abort();
 		}
 	}
 }
