@@ -16,7 +16,7 @@ namespace KNmPacadBD
 	[Guid("357835D4-A2C9-4636-90F0-220DAEF60E40")]
 	public interface IKNmPacad
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string host, string port);
 
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
@@ -67,8 +67,8 @@ namespace KNmPacadBD
 		/// The endpoint arguments are kept so that a reconnect can rebuild the channel with the
 		/// same values.
 		/// </summary>
-		private string g_valueA;
-		private string g_valueB;
+		private string g_host;
+		private string g_port;
 
 
 		public KNmPacad()
@@ -83,7 +83,7 @@ namespace KNmPacadBD
 		/// </summary>
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_host, g_port);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
 				throw new System.Runtime.InteropServices.COMException(g_Txterror);
 		}
@@ -91,14 +91,14 @@ namespace KNmPacadBD
 
 		#region SET AND EVENTS
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string host, string port)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_host = host;
+			g_port = port;
 			// The previous channel is often faulted or dead after a drop, so it is aborted, not closed.
 			if (com != null)
 				((IClientChannel)com).Abort();
-			com = new ServiceWrapper<IKNmPacadWCF>(valueA, valueB).Channel;
+			com = new ServiceWrapper<IKNmPacadWCF>(host, port).Channel;
 		}
 
 		private void OnChannelFaulted(object sender, EventArgs e)
