@@ -186,20 +186,20 @@ namespace KNmPacadBD
 			if (Params is System.DBNull)
 				Params = "";
 
-			object[] Params2;
+			object[] arrParams;
 			// The contract needs object[]. A scalar is wrapped, so Params = 5 becomes { 5 }, and
 			// DBNull becomes { "" }.
 			if (Params is object[] && !(Params is System.DBNull))
-				Params2 = (object[])Params;
+				arrParams = (object[])Params;
 			else
 			{
-				Params2 = new object[1];
-				Params2[0] = Params;
+				arrParams = new object[1];
+				arrParams[0] = Params;
 			}
 
 			try
 			{
-				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
 				// Params is always reset to "" after the call. The array the server returns
 				// through the ref parameter is never passed back to the caller.
 				Params = "";
@@ -212,14 +212,14 @@ namespace KNmPacadBD
 			catch (System.ServiceModel.CommunicationException)
 			{
 				InicializaServer();
-				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
 				Params = "";
 				return vreturn;
 			}
 			catch (System.TimeoutException)
 			{
 				InicializaServer();
-				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+				object vreturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
 				Params = "";
 				return vreturn;
 			}
