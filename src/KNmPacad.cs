@@ -379,11 +379,10 @@ namespace KNmPacadBD
 				// The payload is stored before the call, so that a later reconnect reuses it even
 				// if this login fails.
 				g_data_in = p_data_in;
+				object[] Sel;
 				// This cast is inside the try block, so a payload that is not an array comes back
 				// as a COMException carrying only the exception message.
-				object[] vsel = (object[])p_data_in;
-				object[] Sel;
-				int iRes = com.ProgramLogin(vsel, out Sel, out p_txtError);
+				int iRes = com.ProgramLogin((object[])p_data_in, out Sel, out p_txtError);
 				p_data_out = Sel;
 				return iRes;
 			}
@@ -407,7 +406,7 @@ namespace KNmPacadBD
 			}
 			catch (Exception ex)
 			{
-				throw new System.Runtime.InteropServices.COMException((ex.Message));
+				throw new System.Runtime.InteropServices.COMException(ex.Message);
 			}
 		}
 
@@ -507,9 +506,8 @@ namespace KNmPacadBD
 		{
 			try
 			{
-				object[] vsel = (object[])pArrPrograma;
 				object[] Sel;
-				com.BuscarPathProgramaArreglo(vsel, pStParams, pStTipUsua, pStCodUsua,out Sel);
+				com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua,out Sel);
 				pDataOUT = Sel;
 			}
 			catch (System.ServiceModel.FaultException oEx)
@@ -535,9 +533,7 @@ namespace KNmPacadBD
 		{
 			try
 			{
-				object[] vsel = (object[])pDataIN;
-				int iRes = com.GenerarRMT(vsel);
-				return iRes;
+				return com.GenerarRMT((object[])pDataIN);
 			}
 			catch (System.ServiceModel.FaultException oEx)
 			{
@@ -562,8 +558,7 @@ namespace KNmPacadBD
 		{
 			try
 			{
-				object[] vsel = (object[])pDataIN;
-				com.AsignaEmpresa(vsel);
+				com.AsignaEmpresa((object[])pDataIN);
 
 			}
 			catch (System.ServiceModel.FaultException oEx)
@@ -589,9 +584,8 @@ namespace KNmPacadBD
 		{
 			try
 			{
-				object[] vsel = (object[])pDataIN;
 				object[] Sel;
-				int iRes = com.EjecutarSQL(vsel, out Sel, out pStError);
+				int iRes = com.EjecutarSQL((object[])pDataIN, out Sel, out pStError);
 				pDataOUT = Sel;
 				return iRes;
 			}
@@ -605,18 +599,16 @@ namespace KNmPacadBD
 				// call once on a dropped or timed-out connection. A failure during that retry
 				// escapes unwrapped.
 				InicializaServer();
-				object[] vsel = (object[])pDataIN;
 				object[] Sel;
-				int iRes = com.EjecutarSQL(vsel, out Sel, out pStError);
+				int iRes = com.EjecutarSQL((object[])pDataIN, out Sel, out pStError);
 				pDataOUT = Sel;
 				return iRes;
 			}
 			catch (System.TimeoutException)
 			{
 				InicializaServer();
-				object[] vsel = (object[])pDataIN;
 				object[] Sel;
-				int iRes = com.EjecutarSQL(vsel, out Sel, out pStError);
+				int iRes = com.EjecutarSQL((object[])pDataIN, out Sel, out pStError);
 				pDataOUT = Sel;
 				return iRes;
 			}
